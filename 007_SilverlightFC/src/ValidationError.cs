@@ -1,0 +1,8 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Media.Animation;
+
+namespace Silverlight.FC
+{
+  }
