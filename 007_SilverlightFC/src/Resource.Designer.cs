@@ -49,6 +49,33 @@ namespace Silverlight.FC
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Property &apos;{0}&apos; not found in the control to validate..
+        /// </summary>
+        internal static string Common_PropertyNotFound {
+            get {
+                return ResourceManager.GetString("Common_PropertyNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Property &apos;{0}&apos; of the control to validate is not of type string..
+        /// </summary>
+        internal static string Common_PropertyTypeNotString {
+            get {
+                return ResourceManager.GetString("Common_PropertyTypeNotString", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Undefined &apos;ControlToValidate&apos; / &apos;PropertyName&apos; Property..
+        /// </summary>
+        internal static string CompareValidator_ControlToCompareEmpty {
+            get {
+                return ResourceManager.GetString("CompareValidator_ControlToCompareEmpty", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Undefined &apos;ControlToCompare&apos; Property.
         /// </summary>
         internal static string CompareValidator_ControlToCompareNotFound {

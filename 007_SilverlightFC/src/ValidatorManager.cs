@@ -90,12 +90,12 @@ namespace Silverlight.FC
             ContextValidator context = Application.Current.Resources["__ValidatorManager.Context"] as ContextValidator;
 
             IEnumerable<IBaseValidator> validators;
-            // The filter keeps only validators that are already enabled, so this loop can never
-            // switch a disabled validator back on.
+            // The filter keeps only validators that are disabled, so this loop switches the
+            // group's disabled validators back on.
             if (casesentitive == false)
-                validators = context.elementValidators.Where(v => v.Group.ToLower() == GroupValidate.ToLower() && v.Enabled == true);
+                validators = context.elementValidators.Where(v => v.Group.ToLower() == GroupValidate.ToLower() && v.Enabled == false);
             else
-                validators = context.elementValidators.Where(v => v.Group == GroupValidate && v.Enabled == true);
+                validators = context.elementValidators.Where(v => v.Group == GroupValidate && v.Enabled == false);
 
             foreach (IBaseValidator bValidator in validators)
             {
@@ -164,6 +164,24 @@ namespace Silverlight.FC
             ContextValidator context = Application.Current.Resources["__ValidatorManager.Context"] as ContextValidator;
             // Duplicates are not checked; registering the same validator twice makes it run twice.
             context.elementValidators.Add(item);
+        }
+
+        /// <summary>
+        /// Registers a validator placed in the context once; true only the first time, so the
+        /// validator then finds its control and validates.
+        /// </summary>
+        public static Boolean RegisterManagerValidator(ValidatorBase item)
+        {
+            if (!Application.Current.Resources.Contains("__ValidatorManager.Context"))
+                throw new Exception(Resource.ValidatorManager_ContextNotFound);
+
+            ContextValidator context = Application.Current.Resources["__ValidatorManager.Context"] as ContextValidator;
+            if (context.elementValidators.Contains(item))
+                return false;
+
+            item.InitValidator(null, item.PropertyName);
+            context.elementValidators.Add(item);
+            return true;
         }
 
         public static void RegisterElementMessage(FrameworkElement item, ValidatorErrorMessage VldErrorMessage)
@@ -259,6 +277,39 @@ namespace Silverlight.FC
             return ReturnMessageInfos.ToArray();
         }
         #endregion
+
+        /// <summary>
+        /// True when a context exists and the validator is placed under its root element; a
+        /// validator held in a ValidatorCollection has no parent.
+        /// </summary>
+        public static Boolean IsValidContext(ValidatorBase validator)
+        {
+            FrameworkElement contextElement = GetConextValidator();
+            FrameworkElement elem = validator;
+            while (contextElement != null && elem != null && elem != contextElement)
+                elem = elem.Parent as FrameworkElement;
+            return contextElement != null && elem == contextElement;
+        }
+
+        /// <summary>
+        /// True when the name is a control of the context.
+        /// </summary>
+        public static Boolean IsValidControl(String ControlName)
+        {
+            return GetFrameValidate(ControlName) != null;
+        }
+
+        /// <summary>
+        /// The control of that name in the context; null when there is no context, no name or no
+        /// such control.
+        /// </summary>
+        public static FrameworkElement GetFrameValidate(String ControlName)
+        {
+            FrameworkElement contextElement = GetConextValidator();
+            if (contextElement == null || String.IsNullOrEmpty(ControlName))
+                return null;
+            return contextElement.FindName(ControlName) as FrameworkElement;
+        }
 
         /// <summary>
         /// Returns null when no context has been initialised.
