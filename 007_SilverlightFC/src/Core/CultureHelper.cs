@@ -46,5 +46,23 @@ namespace Silverlight.FC.Core
         {
             return culture.NumberFormat.PercentSymbol;
         }
+
+        public static string GetAMplaceholder(CultureInfo culture)
+        {
+            return culture.DateTimeFormat.AMDesignator;
+        }
+
+        public static string GetPMplaceholder(CultureInfo culture)
+        {
+            return culture.DateTimeFormat.PMDesignator;
+        }
+
+        /// <summary>
+        /// AM first, then PM.
+        /// </summary>
+        public static string[] GetAMPMplaceholders(CultureInfo culture)
+        {
+            return new string[] { GetAMplaceholder(culture), GetPMplaceholder(culture) };
+        }
     }
 }

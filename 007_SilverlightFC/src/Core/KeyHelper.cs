@@ -66,6 +66,19 @@ namespace Silverlight.FC.Core
         }
 
         /// <summary>
+        /// The AM and PM keys are the first letters of the culture's designators, in either case.
+        /// </summary>
+        public static bool IsAMSignal(string Key, CultureInfo culture)
+        {
+            return string.Compare(Key, CultureHelper.GetAMplaceholder(culture).Substring(0, 1), culture, CompareOptions.IgnoreCase) == 0;
+        }
+
+        public static bool IsPMSignal(string Key, CultureInfo culture)
+        {
+            return string.Compare(Key, CultureHelper.GetPMplaceholder(culture).Substring(0, 1), culture, CompareOptions.IgnoreCase) == 0;
+        }
+
+        /// <summary>
         /// Ctrl+V, or Shift+Insert.
         /// </summary>
         public static bool IsClipboadPaste(Key key)
@@ -92,6 +105,20 @@ namespace Silverlight.FC.Core
         public static bool IsSignalKeyPreview(Key key)
         {
             return key == Key.Add || key == Key.Subtract || key == Key.Unknown;
+        }
+
+        /// <summary>
+        /// A letter key that may type the first letter of the AM or PM designator.
+        /// </summary>
+        public static bool IsAMPMKeyPreview(Key key, CultureInfo culture)
+        {
+            string name = key.ToString();
+            foreach (string designator in CultureHelper.GetAMPMplaceholders(culture))
+            {
+                if (designator.Length > 0 && string.Compare(name, designator.Substring(0, 1), culture, CompareOptions.IgnoreCase) == 0)
+                    return true;
+            }
+            return false;
         }
 
         public static bool IsDecimalKeyPreview(Key key)
