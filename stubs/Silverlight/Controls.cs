@@ -217,9 +217,15 @@ namespace System.Windows.Controls
                 RoutedEventArgs got = new RoutedEventArgs { OriginalSource = this };
                 OnGotFocus(got);
                 RaiseGotFocus(got);
+                ShowFocus();
             }
             return true;
         }
+
+        /// <summary>
+        /// What taking the focus shows (a text box shows its caret).
+        /// </summary>
+        internal virtual void ShowFocus() { }
 
         protected virtual void OnGotFocus(RoutedEventArgs e) { }
 
@@ -441,7 +447,11 @@ namespace System.Windows.Controls
         public string Text
         {
             get { return string.Concat(Inlines.Select(i => i is Run ? ((Run)i).Text : i is LineBreak ? "\n" : "")); }
-            set { SetValue(TextProperty, value); }
+            set
+            {
+                SetRun(value);
+                SetValue(TextProperty, value);
+            }
         }
 
         public Brush Foreground { get { return (Brush)GetValue(ForegroundProperty); } set { SetValue(ForegroundProperty, value); } }
@@ -456,11 +466,14 @@ namespace System.Windows.Controls
         {
             base.OnPropertyChanged(dp, oldValue, newValue);
             if (dp == TextProperty)
-            {
-                Inlines.Clear();
-                if (!string.IsNullOrEmpty((string)newValue))
-                    Inlines.Add(new Run { Text = (string)newValue });
-            }
+                SetRun((string)newValue);
+        }
+
+        private void SetRun(string text)
+        {
+            Inlines.Clear();
+            if (!string.IsNullOrEmpty(text))
+                Inlines.Add(new Run { Text = text });
         }
     }
 

@@ -104,8 +104,13 @@ namespace System.Windows.Data
             PropertyInfo property;
             object holder = Resolve(out property);
             Listen(holder as INotifyPropertyChanged);
-            object value = holder == null ? null : property == null ? holder : property.GetValue(holder, null);
-            if (ParentBinding.Converter != null)
+            // A path that does not resolve (no data context yet) gives the property's default, as
+            // Silverlight does, without calling the converter.
+            bool resolved = holder != null && (property != null || PathText.Length == 0);
+            object value = !resolved ? null : property == null ? holder : property.GetValue(holder, null);
+            if (!resolved)
+                value = null;
+            else if (ParentBinding.Converter != null)
                 value = ParentBinding.Converter.Convert(value, _property.PropertyType, ParentBinding.ConverterParameter, ParentBinding.ConverterCulture ?? CultureInfo.CurrentCulture);
             else if (value != null && _property.PropertyType == typeof(string))
                 value = value.ToString();

@@ -73,6 +73,19 @@ namespace System.Windows.Controls
                 return;
             _selectionStart = start;
             _selectionLength = length;
+            QueueSelectionChanged();
+        }
+
+        /// <summary>
+        /// The caret shows when the box takes the focus, and SelectionChanged follows.
+        /// </summary>
+        internal override void ShowFocus()
+        {
+            QueueSelectionChanged();
+        }
+
+        private void QueueSelectionChanged()
+        {
             if (!_selectionChangedQueued)
             {
                 _selectionChangedQueued = true;
