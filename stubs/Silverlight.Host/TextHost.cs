@@ -69,11 +69,12 @@ namespace Silverlight.Host
             {
             }
             string path = null;
-            for (DirectoryInfo dir = new DirectoryInfo(Directory.GetCurrentDirectory()); dir != null && path == null; dir = dir.Parent)
-                if (File.Exists(Path.Combine(dir.FullName, "All.slnx")))
-                    path = Directory.EnumerateFiles(dir.FullName, app + ".dll", SearchOption.AllDirectories)
-                        .Where(f => f.Contains(Path.DirectorySeparatorChar + "bin" + Path.DirectorySeparatorChar) && !f.Contains(Path.DirectorySeparatorChar + "tests" + Path.DirectorySeparatorChar))
-                        .OrderByDescending(File.GetLastWriteTimeUtc).FirstOrDefault();
+            foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+                for (DirectoryInfo dir = new DirectoryInfo(start); dir != null && path == null; dir = dir.Parent)
+                    if (File.Exists(Path.Combine(dir.FullName, "All.slnx")))
+                        path = Directory.EnumerateFiles(dir.FullName, app + ".dll", SearchOption.AllDirectories)
+                            .Where(f => f.Contains(Path.DirectorySeparatorChar + "bin" + Path.DirectorySeparatorChar) && !f.Contains(Path.DirectorySeparatorChar + "tests" + Path.DirectorySeparatorChar))
+                            .OrderByDescending(File.GetLastWriteTimeUtc).FirstOrDefault();
             if (path == null)
                 throw new FileNotFoundException("No built assembly " + app + ": build it first.");
             string folder = Path.GetDirectoryName(path);

@@ -193,11 +193,6 @@ namespace System.Windows
         {
             _text = text ?? "";
         }
-
-        public static bool ContainsText()
-        {
-            return _text.Length > 0;
-        }
     }
 
     /// <summary>

@@ -49,6 +49,7 @@ namespace System.Windows.Data
         private readonly DependencyProperty _property;
         private INotifyPropertyChanged _listening;
         private bool _updatingTarget;
+        private bool _updatingSource;
 
         internal BindingExpression(FrameworkElement target, DependencyProperty property, Binding binding)
         {
@@ -138,8 +139,11 @@ namespace System.Windows.Data
                 _listening.PropertyChanged += Source_PropertyChanged;
         }
 
+        // The source's own notice of a value this binding just wrote is not read back.
         private void Source_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            if (_updatingSource)
+                return;
             string[] steps = PathText.Split('.');
             if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == steps[steps.Length - 1])
                 Refresh();
@@ -171,12 +175,17 @@ namespace System.Windows.Data
                     Type type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
                     value = System.Convert.ChangeType(value, type, CultureInfo.CurrentCulture);
                 }
+                _updatingSource = true;
                 property.SetValue(holder, value, null);
             }
             catch (FormatException) { }
             catch (InvalidCastException) { }
             catch (OverflowException) { }
             catch (TargetInvocationException) { }
+            finally
+            {
+                _updatingSource = false;
+            }
         }
 
         internal void Detach()

@@ -18,6 +18,11 @@ namespace System.Windows.Controls
         internal readonly List<FrameworkElement> Cells = new List<FrameworkElement>();
         internal int Index;
 
+        public DataGridRow()
+        {
+            IsTabStop = false;
+        }
+
         public int GetIndex()
         {
             return Index;

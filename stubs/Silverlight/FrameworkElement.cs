@@ -178,15 +178,9 @@ namespace System.Windows
         internal void RaiseMouseWheel(MouseWheelEventArgs e)
         {
             for (UIElement el = this; el != null && !e.Handled; el = el.VisualParent)
-            {
                 if (el.MouseWheel != null)
                     el.MouseWheel(el, e);
-                if (!e.Handled)
-                    el.OnMouseWheel(e);
-            }
         }
-
-        internal virtual void OnMouseWheel(MouseWheelEventArgs e) { }
     }
 
     public class FrameworkElement : UIElement

@@ -102,11 +102,6 @@ namespace System.Windows.Controls
     {
     }
 
-    public class RadioButton : ToggleButton
-    {
-        public string GroupName { get; set; }
-    }
-
     public class ItemCollection : ObservableCollection<object>
     {
     }
@@ -159,11 +154,7 @@ namespace System.Windows.Controls
         internal override IEnumerable<FrameworkElement> LogicalChildren { get { return Items.OfType<FrameworkElement>(); } }
     }
 
-    public class ListBoxItem : ContentControl
-    {
-    }
-
-    public class ComboBoxItem : ListBoxItem
+    public class ComboBoxItem : ContentControl
     {
     }
 

@@ -117,7 +117,7 @@ namespace System.Windows.Controls
             base.OnPropertyChanged(dp, oldValue, newValue);
             if (dp == TextProperty)
             {
-                Select(Math.Min(_selectionStart, Text.Length), Math.Min(_selectionLength, Math.Max(0, Text.Length - _selectionStart)));
+                Select(_selectionStart, _selectionLength);
                 if (!_textChangedQueued)
                 {
                     _textChangedQueued = true;
