@@ -1,0 +1,24 @@
+using System;
+using System.Diagnostics;
+using System.Windows;
+
+namespace TestMaskEdit
+{
+    public partial class App : Application
+    {
+        private bool _contentLoaded;
+
+        [DebuggerNonUserCode]
+        public void InitializeComponent()
+        {
+            if (_contentLoaded)
+            {
+            }
+            else
+            {
+                _contentLoaded = true;
+                Application.LoadComponent(this, new Uri("/TestMaskEdit;component/App.xaml", UriKind.Relative));
+            }
+        }
+    }
+}
