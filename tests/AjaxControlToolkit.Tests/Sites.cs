@@ -13,7 +13,7 @@ namespace AjaxControlToolkit.Tests
     /// <summary>The example page, served once for every test in the "example" collection.</summary>
     public sealed class ExampleSite : IDisposable
     {
-        public readonly ServedSite Site = Forms.Serve("001_AjaxControlToolkit/example");
+        public readonly ServedSite Site = new ServedSite("001_AjaxControlToolkit/example");
         public string Url => Site.Url + "Default.aspx";
         public void Dispose() => Site.Dispose();
     }
@@ -37,7 +37,7 @@ namespace AjaxControlToolkit.Tests
             foreach (string dll in Directory.GetFiles(Path.Combine(example, "bin"), "*.dll"))
                 File.Copy(dll, Path.Combine(_folder, "bin", Path.GetFileName(dll)));
             File.Copy(Path.Combine(example, "web.config"), Path.Combine(_folder, "web.config"));
-            Site = Forms.Serve(_folder);
+            Site = new ServedSite(_folder);
         }
 
         /// <summary>Writes a page with a ScriptManager around the body; returns its url.</summary>
@@ -61,15 +61,6 @@ namespace AjaxControlToolkit.Tests
 
     public static class Forms
     {
-        /// <summary>Serves the folder and waits until Mono answers behind nginx.</summary>
-        public static ServedSite Serve(string folder)
-        {
-            var site = new ServedSite(folder);
-            for (int i = 0; i < 600 && site.Http.GetAsync("").Result.StatusCode == HttpStatusCode.BadGateway; i++)
-                System.Threading.Thread.Sleep(100);
-            return site;
-        }
-
         /// <summary>Posts the page's form back with its hidden fields, changed or added to by fields.</summary>
         public static async Task<string> PostBack(HttpClient http, string url, string page, params (string, string)[] fields)
         {

@@ -29,11 +29,18 @@ namespace Tests.Shared
             Http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = new Uri(Url), Timeout = TimeSpan.FromMinutes(3) };
             for (int i = 0; i < 600; i++)
             {
-                try { using (new TcpClient("127.0.0.1", Port)) return; }
+                try { using (new TcpClient("127.0.0.1", Port)) break; }
                 catch (SocketException) { Thread.Sleep(100); }
             }
+            // nginx listens before Mono answers behind it: wait for an answer other than 502.
+            for (int i = 0; i < 600; i++)
+            {
+                try { if (Http.GetAsync("").Result.StatusCode != System.Net.HttpStatusCode.BadGateway) return; }
+                catch (AggregateException) { }
+                Thread.Sleep(100);
+            }
             Dispose();
-            throw new InvalidOperationException("serve.sh did not listen on " + Port);
+            throw new InvalidOperationException("serve.sh did not answer on " + Port);
         }
 
         public string Url => $"http://127.0.0.1:{Port}/";
