@@ -51,9 +51,10 @@ namespace Silverlight.Host
             TextHost host = new TextHost();
             CultureInfo.CurrentCulture = _culture;
             CultureInfo.CurrentUICulture = _uiCulture;
-            Plugin.Guard(() => Activator.CreateInstance(appType));
+            bool created = false;
+            Plugin.Guard(() => created = Activator.CreateInstance(appType) != null);
             host.App = Application.Current;
-            if (host.App != null && host.App.GetType() == appType)
+            if (created)
                 Plugin.Guard(() => host.App.OnStartup(parameters));
             Plugin.Settle();
             return host;
@@ -134,7 +135,7 @@ namespace Silverlight.Host
                     error = "no element " + words[1];
             }
             if (error == null)
-                error = Execute(verb, words, line, target, output);
+                error = Execute(verb, words, line, target);
             if (error != null)
                 return "error: " + error + Environment.NewLine;
             if (verb == "quit")
@@ -143,10 +144,10 @@ namespace Silverlight.Host
             output.Append(Errors());
             if (verb == "show" && words.Length > 1)
             {
-                object element = Lookup(words[1]);
+                FrameworkElement element = Lookup(words[1]) as FrameworkElement;
                 if (element == null)
                     return "error: no element " + words[1] + Environment.NewLine;
-                Print(output, (FrameworkElement)element, 0, true);
+                Print(output, element, 0, true);
             }
             else if (App != null && App.RootVisual is FrameworkElement)
                 Print(output, (FrameworkElement)App.RootVisual, 0, false);
@@ -164,7 +165,7 @@ namespace Silverlight.Host
             return errors.ToString();
         }
 
-        private string Execute(string verb, string[] words, string line, object target, StringBuilder output)
+        private string Execute(string verb, string[] words, string line, object target)
         {
             switch (verb)
             {
