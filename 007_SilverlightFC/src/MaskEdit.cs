@@ -1484,7 +1484,7 @@ namespace Silverlight.FC
                     }
                     
                 }
-                else if (_SymbolChar.IndexOf(Charmask) > 0)
+                else if (_SymbolChar.IndexOf(Charmask) >= 0)
                 {
                     string currentChar = "";
                     if (Charmask == '%')
