@@ -926,7 +926,9 @@ namespace Silverlight.InputCtrl
             // is reloaded only if its text was changed from outside.
             if (UnMaskedAtLostfocus)
             {
-                _NotChanged = true;
+                // A field not yet unmasked gets its same text back and raises no TextChanged to
+                // take the flag, which would then swallow the first typed key.
+                _NotChanged = Text.Length != _MaskFormated.Length;
                 LoadText(Text, _CultureInfoLoad);
             }
             else
@@ -1457,7 +1459,7 @@ namespace Silverlight.InputCtrl
                 textData = Convert.ToString(value, CultureLoad);
                 // Numbers go through double, which drops trailing fraction zeros (12.50m loads as
                 // 12.5) and gives digits without grouping.
-                textData=double.Parse(textData, NumberStyles.Number, CultureLoad).ToString();
+                textData=double.Parse(textData, NumberStyles.Number, CultureLoad).ToString(CultureLoad);
             }
             else
             {
@@ -1475,7 +1477,7 @@ namespace Silverlight.InputCtrl
                             // example one with a currency symbol, leaves textData empty.
                             if (double.TryParse(Convert.ToString(value, CultureLoad), NumberStyles.Number, CultureLoad, out tmpConvert))
                             {
-                                textData = tmpConvert.ToString();
+                                textData = tmpConvert.ToString(CultureLoad);
                             }
                             break;
                         case InputDataType.DateY2:
