@@ -18,18 +18,22 @@ namespace Silverlight.FC {
     public abstract class ValidatorBase : FrameworkElement, IBaseValidator {
         /// <summary>
         /// Identifies the Enabled dependency property
+        /// EnabledProperty DependencyProperty of the class  ValidatorBase.
         /// </summary>
         public static readonly DependencyProperty EnabledProperty = DependencyProperty.Register("Enabled", typeof(bool), typeof(ValidatorBase), new PropertyMetadata(true));
         ///<summary>Identifies the PropertyName dependency property.</summary>
+        /// PropertyNameProperty DependencyProperty
         public static readonly DependencyProperty PropertyNameProperty = DependencyProperty.Register("PropertyName", typeof(string), typeof(ValidatorBase), new PropertyMetadata(""));
 
         /// <summary>
         /// store the string that shows if errors occur
+        /// ErrorMessageProperty DependencyProperty.
         /// </summary>
         public static readonly DependencyProperty ErrorMessageProperty = DependencyProperty.Register("ErrorMessageProperty", typeof(string), typeof(ValidatorBase), new PropertyMetadata(""));
 
         /// <summary>
         /// stored Group name
+        /// GroupProperty DependencyProperty.
         /// </summary>
         public static readonly DependencyProperty GroupProperty = DependencyProperty.Register("GroupProperty", typeof(string), typeof(ValidatorBase), new PropertyMetadata(""));
 
@@ -64,12 +68,14 @@ namespace Silverlight.FC {
 
         /// <summary>
         /// override in every validator for call type of validator 
+        /// Validation of the event validate, performance by the validator. Implement the Interface
         /// </summary>
         /// <returns>true if the validation is successful.</returns>
         public abstract bool Validate();
 
         /// <summary>
         /// this is about enable or disable validator
+        /// Gets or Sets the Value of EnabledProperty Dependency Property
         /// </summary>
         public bool Enabled {
             // Defaults to true through the property metadata, so a validator is active unless
@@ -81,6 +87,7 @@ namespace Silverlight.FC {
         /// <summary>
         /// it gonna set the element that you want validate, on requited validators we need 
         /// the related element with this event
+        /// Init de validator. Implement the Interface
         /// </summary>
         /// <param name="element">Element to validate</param>
         /// <param name="NameProperty">Property of the element to validate</param>
@@ -119,37 +126,46 @@ namespace Silverlight.FC {
 
             // Init problems are recorded in ExceptionValidator, not thrown. Nothing here clears
             // it, so an earlier error persists across later inits.
-            if (element == null && ExceptionValidator == null && (ElementValidator == null || PropertyName == ""))
-                ExceptionValidator = new Exception(Resource.CompareValidator_ControlToCompareEmpty);
+            if (element == null && ExceptionValidator == null)
+            {
+                if (ElementValidator == null || PropertyName == "")
+                    ExceptionValidator = new Exception(Resource.CompareValidator_ControlToCompareEmpty);
+            }
 
 
 
             // The named property must exist on the element's runtime type and be of type string,
             // because validators read it as text.
-            if (ExceptionValidator == null && this.ElementValidator != null && ValidateTypeShouldBeSet && PropertyName != "")
+            if (PropertyName != "")
             {
-                PropertyInfo[] properties = ElementValidator.GetType().UnderlyingSystemType.GetProperties();
-
-                Type propertyType = (from pro in properties
-                                     where (pro.Name == this.PropertyName)
-                                     select pro.PropertyType).FirstOrDefault();
-
-
-                if (propertyType == null)
+                if (ExceptionValidator == null && this.ElementValidator != null && ValidateTypeShouldBeSet)
                 {
-                    ExceptionValidator = new System.Exception(string.Format(Resource.Common_PropertyNotFound,
-                                            this.PropertyName));
-                }
-                else
-                {
-                    if (propertyType != typeof(string))
-                        ExceptionValidator = new System.Exception(string.Format(Resource.Common_PropertyTypeNotString,
-                                          this.PropertyName));
+                    PropertyInfo[] properties = ElementValidator.GetType().UnderlyingSystemType.GetProperties();
+
+                    Type propertyType = (from pro in properties
+                                         where (pro.Name == this.PropertyName)
+                                         select pro.PropertyType).FirstOrDefault();
+
+
+                    if (propertyType == null)
+                    {
+                        ExceptionValidator = new System.Exception(string.Format(Resource.Common_PropertyNotFound,
+                                                this.PropertyName));
+                    }
+                    else
+                    {
+                        if (propertyType != typeof(string))
+                            ExceptionValidator = new System.Exception(string.Format(Resource.Common_PropertyTypeNotString,
+                                              this.PropertyName));
+                    }
                 }
             }
 
         }
 
+        /// <summary>
+        /// Gets or Sets the value of PropertyNameProperty Dependency Property
+        /// </summary>
         public string PropertyName {
             get { return (string)GetValue(ValidatorBase.PropertyNameProperty); }
             set { SetValue(ValidatorBase.PropertyNameProperty, value); }
@@ -157,12 +173,16 @@ namespace Silverlight.FC {
 
         /// <summary>
         /// this element is for Validating
+        /// FrameworkElement of the validate in Visual Tree.
         /// </summary>
         public FrameworkElement ElementValidator {
             get { return _elemValidate; }
             internal set { _elemValidate = value; }
         }
 
+        /// <summary>
+        /// Gets or Sets the value of ErrorMessageProperty Dependency Property
+        /// </summary>
         public string ErrorMessage {
             get { return (string)GetValue(ValidatorBase.ErrorMessageProperty); }
             set { SetValue(ValidatorBase.ErrorMessageProperty, value); }
@@ -196,6 +216,7 @@ namespace Silverlight.FC {
 
         /// <summary>
         /// Group name for validate part of all window
+        /// Gets or Sets the value of GroupProperty Dependency Property.
         /// </summary>
         public string Group {
             get { return (string)GetValue(ValidatorBase.GroupProperty); }
