@@ -1058,7 +1058,12 @@ namespace Silverlight.InputCtrl
                         }
                         else
                         {
-                            if (_CursorPosition > _InputFirstPos)
+                            // As with Delete, right-aligned numbers go back to the right cursor.
+                            if (_Rightbehavior && _CursorPosition < _DefaultRightCursorPos)
+                            {
+                                _CursorPosition = _DefaultRightCursorPos;
+                            }
+                            else if (_CursorPosition > _InputFirstPos)
                             {
                                 _CursorPosition--;
                                 _CursorPosition = PreviusInputPosition(_CursorPosition);

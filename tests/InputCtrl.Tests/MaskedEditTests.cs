@@ -87,6 +87,10 @@ namespace InputCtrl.Tests
             Assert.Equal("-1234,5", display.TextUnMasked);
             host.Run("type Num +");
             Assert.Equal("1234.5", num.TextUnMasked);
+            host.Run("key Num Left ctrl shift");
+            host.Run("key Num Back");
+            host.Run("type Num 45");
+            Assert.Equal("___._45,5_ + ", num.Text);
 
             host.Run("type Fixed 12345");
             Assert.EndsWith("caret=10", host.Run("show Fixed").TrimEnd());
