@@ -237,8 +237,6 @@ namespace Silverlight.Host
                         return "usage: select NAME INDEX";
                     if (target is Selector)
                         Plugin.Guard(() => ((Selector)target).SelectedIndex = index);
-                    else if (target is DataGrid)
-                        Plugin.Guard(() => ((DataGrid)target).SelectedIndex = index);
                     else
                         return words[1] + " has no items to select";
                     return null;
@@ -367,8 +365,6 @@ namespace Silverlight.Host
                 if (selector is ComboBox && selector.SelectedItem != null && !(selector.SelectedItem is UIElement))
                     line.Append(" selected=").Append(Quote(TextOf(selector.SelectedItem), full));
             }
-            if (element is DataGrid && ((DataGrid)element).SelectedIndex >= 0)
-                line.Append(" index=").Append(((DataGrid)element).SelectedIndex);
             if (element is ScrollViewer && ((ScrollViewer)element).VerticalOffset != 0)
                 line.Append(" offset=").Append(((ScrollViewer)element).VerticalOffset.ToString(CultureInfo.InvariantCulture));
             if (element is Control)

@@ -309,11 +309,6 @@ namespace System.Windows.Threading
     {
         private readonly Queue<Action> _queue = new Queue<Action>();
 
-        public bool CheckAccess()
-        {
-            return true;
-        }
-
         public void BeginInvoke(Action a)
         {
             _queue.Enqueue(a);
@@ -398,10 +393,5 @@ namespace System.ComponentModel
     public static class DesignerProperties
     {
         public static bool IsInDesignTool { get { return false; } }
-
-        public static bool GetIsInDesignMode(DependencyObject element)
-        {
-            return false;
-        }
     }
 }

@@ -62,8 +62,6 @@ namespace System.Windows.Data
 
         public Binding ParentBinding { get; private set; }
 
-        public object DataItem { get { return Source; } }
-
         internal bool UsesDataContext { get { return ParentBinding.Source == null && string.IsNullOrEmpty(ParentBinding.ElementName); } }
 
         private object Source

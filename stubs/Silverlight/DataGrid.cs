@@ -11,21 +11,12 @@ using System.Windows.Data;
 
 namespace System.Windows.Controls
 {
-    public enum DataGridEditAction { Cancel, Commit }
-
     public class DataGridRow : Control
     {
         internal readonly List<FrameworkElement> Cells = new List<FrameworkElement>();
-        internal int Index;
-
         public DataGridRow()
         {
             IsTabStop = false;
-        }
-
-        public int GetIndex()
-        {
-            return Index;
         }
 
         internal override IEnumerable<FrameworkElement> LogicalChildren { get { return Cells; } }
@@ -41,12 +32,6 @@ namespace System.Windows.Controls
         {
             int index = Owner == null ? -1 : Owner.Columns.IndexOf(this);
             return index >= 0 && index < dataGridRow.Cells.Count ? dataGridRow.Cells[index] : null;
-        }
-
-        public FrameworkElement GetCellContent(object dataItem)
-        {
-            DataGridRow row = Owner == null ? null : Owner.Rows.FirstOrDefault(r => r.DataContext == dataItem);
-            return row == null ? null : GetCellContent(row);
         }
 
         internal abstract FrameworkElement GenerateElement();
@@ -70,30 +55,26 @@ namespace System.Windows.Controls
 
     public class DataGridBeginningEditEventArgs : CancelEventArgs
     {
-        public DataGridBeginningEditEventArgs(DataGridColumn column, DataGridRow row, RoutedEventArgs editingEventArgs)
+        public DataGridBeginningEditEventArgs(DataGridColumn column, DataGridRow row)
         {
             Column = column;
             Row = row;
-            EditingEventArgs = editingEventArgs;
         }
 
         public DataGridColumn Column { get; private set; }
         public DataGridRow Row { get; private set; }
-        public RoutedEventArgs EditingEventArgs { get; private set; }
     }
 
     public class DataGridCellEditEndedEventArgs : EventArgs
     {
-        public DataGridCellEditEndedEventArgs(DataGridColumn column, DataGridRow row, DataGridEditAction editAction)
+        public DataGridCellEditEndedEventArgs(DataGridColumn column, DataGridRow row)
         {
             Column = column;
             Row = row;
-            EditAction = editAction;
         }
 
         public DataGridColumn Column { get; private set; }
         public DataGridRow Row { get; private set; }
-        public DataGridEditAction EditAction { get; private set; }
     }
 
     /// <summary>
@@ -103,7 +84,6 @@ namespace System.Windows.Controls
     public class DataGrid : Control
     {
         public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register("ItemsSource", typeof(IEnumerable), typeof(DataGrid), new PropertyMetadata(null));
-        public static readonly DependencyProperty SelectedIndexProperty = DependencyProperty.Register("SelectedIndex", typeof(int), typeof(DataGrid), new PropertyMetadata(-1));
 
         internal readonly List<DataGridRow> Rows = new List<DataGridRow>();
         private readonly List<DataGridColumn> _generated = new List<DataGridColumn>();
@@ -123,12 +103,6 @@ namespace System.Windows.Controls
         public bool AutoGenerateColumns { get; set; }
         public ObservableCollection<DataGridColumn> Columns { get; private set; }
         public IEnumerable ItemsSource { get { return (IEnumerable)GetValue(ItemsSourceProperty); } set { SetValue(ItemsSourceProperty, value); } }
-        public int SelectedIndex { get { return (int)GetValue(SelectedIndexProperty); } set { SetValue(SelectedIndexProperty, value); } }
-        public object SelectedItem { get { return SelectedIndex >= 0 && SelectedIndex < Rows.Count ? Rows[SelectedIndex].DataContext : null; } }
-
-        public event EventHandler<DataGridBeginningEditEventArgs> BeginningEdit;
-        public event EventHandler<DataGridCellEditEndedEventArgs> CellEditEnded;
-        public event SelectionChangedEventHandler SelectionChanged;
 
         internal override void OnPropertyChanged(DependencyProperty dp, object oldValue, object newValue)
         {
@@ -150,8 +124,6 @@ namespace System.Windows.Controls
                 }
                 Generate();
             }
-            if (dp == SelectedIndexProperty && SelectionChanged != null)
-                SelectionChanged(this, new SelectionChangedEventArgs(new object[0], new object[0]) { OriginalSource = this });
         }
 
         private void Generate()
@@ -163,7 +135,7 @@ namespace System.Windows.Controls
                 return;
             foreach (object item in ItemsSource)
             {
-                DataGridRow row = new DataGridRow { Index = Rows.Count };
+                DataGridRow row = new DataGridRow();
                 foreach (DataGridColumn column in Columns)
                 {
                     FrameworkElement cell = column.GenerateElement();

@@ -47,8 +47,6 @@ namespace System.Windows
     /// </summary>
     public class DependencyProperty
     {
-        public static readonly object UnsetValue = new object();
-
         private DependencyProperty(string name, Type propertyType, Type ownerType, PropertyMetadata metadata)
         {
             Name = name;
@@ -100,11 +98,6 @@ namespace System.Windows
 
         public Dispatcher Dispatcher { get { return Deployment.Current.Dispatcher; } }
 
-        public bool CheckAccess()
-        {
-            return true;
-        }
-
         public object GetValue(DependencyProperty dp)
         {
             object value;
@@ -117,12 +110,6 @@ namespace System.Windows
                     return parent.GetValue(dp);
             }
             return dp.DefaultValue;
-        }
-
-        public object ReadLocalValue(DependencyProperty dp)
-        {
-            object value;
-            return _values.TryGetValue(dp, out value) ? value : DependencyProperty.UnsetValue;
         }
 
         internal bool HasLocalValue(DependencyProperty dp)
@@ -138,15 +125,6 @@ namespace System.Windows
         {
             object oldValue = GetValue(dp);
             _values[dp] = value;
-            if (!Equals(oldValue, value))
-                Changed(dp, oldValue, value);
-        }
-
-        public void ClearValue(DependencyProperty dp)
-        {
-            object oldValue = GetValue(dp);
-            _values.Remove(dp);
-            object value = GetValue(dp);
             if (!Equals(oldValue, value))
                 Changed(dp, oldValue, value);
         }

@@ -103,7 +103,7 @@ namespace System.Windows
             List<Control> controls = new List<Control>();
             if (Root is FrameworkElement)
                 Collect((FrameworkElement)Root, controls);
-            return controls.Where(c => c.CanFocus).OrderBy(c => c.TabIndex).ToList();
+            return controls.Where(c => c.CanFocus).ToList();
         }
 
         private static void Collect(FrameworkElement element, List<Control> controls)

@@ -93,9 +93,6 @@ namespace System.Windows.Controls
 
     public class HyperlinkButton : ButtonBase
     {
-        public Uri NavigateUri { get; set; }
-
-        public string TargetName { get; set; }
     }
 
     public class CheckBox : ToggleButton
@@ -109,8 +106,6 @@ namespace System.Windows.Controls
     [ContentProperty("Items")]
     public class ItemsControl : Control
     {
-        public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register("ItemsSource", typeof(IEnumerable), typeof(ItemsControl), new PropertyMetadata(null));
-
         public ItemsControl()
         {
             Items = new ItemCollection();
@@ -118,25 +113,6 @@ namespace System.Windows.Controls
         }
 
         public ItemCollection Items { get; private set; }
-
-        public string DisplayMemberPath { get; set; }
-
-        /// <summary>
-        /// The items become the source's items.
-        /// </summary>
-        public IEnumerable ItemsSource { get { return (IEnumerable)GetValue(ItemsSourceProperty); } set { SetValue(ItemsSourceProperty, value); } }
-
-        internal override void OnPropertyChanged(DependencyProperty dp, object oldValue, object newValue)
-        {
-            base.OnPropertyChanged(dp, oldValue, newValue);
-            if (dp == ItemsSourceProperty)
-            {
-                Items.Clear();
-                if (newValue != null)
-                    foreach (object item in (IEnumerable)newValue)
-                        Items.Add(item);
-            }
-        }
 
         private void Items_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
@@ -163,8 +139,6 @@ namespace System.Windows.Controls
     /// </summary>
     public class ComboBox : Selector
     {
-        public bool IsDropDownOpen { get; set; }
-
         internal override IEnumerable<FrameworkElement> ShownChildren
         {
             get

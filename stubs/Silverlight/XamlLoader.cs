@@ -405,18 +405,6 @@ namespace System.Windows
                 return typeof(FontWeights).GetProperty(text).GetValue(null);
             if (type == typeof(FontFamily))
                 return new FontFamily(text);
-            if (type == typeof(CornerRadius))
-                return new CornerRadius(double.Parse(text, invariant));
-            if (type == typeof(GridLength))
-            {
-                if (text == "Auto")
-                    return GridLength.Auto;
-                if (text.EndsWith("*"))
-                    return new GridLength(text == "*" ? 1 : double.Parse(text.TrimEnd('*'), invariant), GridUnitType.Star);
-                return new GridLength(double.Parse(text, invariant));
-            }
-            if (type == typeof(Uri))
-                return new Uri(text, UriKind.RelativeOrAbsolute);
             if (type == typeof(PropertyPath))
                 return new PropertyPath(text);
             TypeConverter converter = TypeDescriptor.GetConverter(type);
