@@ -72,8 +72,7 @@ namespace AjaxControlToolkit
             _EventTarget = this.Page.Request.Form["__EVENTTARGET"];
             if (_EventTarget == this.ClientID)
             {
-                // This field is static, so it is shared by every Marquee in the application
-                // domain, not held per request.
+                // The field belongs to this control, so it is held per request.
                 _EventTarget = null;
                 string evArgs = this.Page.Request.Form["__EVENTARGUMENT"];
                 if (evArgs != null && evArgs.Length > 0)
@@ -101,7 +100,7 @@ namespace AjaxControlToolkit
             }
         }
 
-        private static string _EventTarget = null;
+        private string _EventTarget = null;
         
         //****************** Property API ******************************************
 
@@ -274,19 +273,17 @@ namespace AjaxControlToolkit
                 {
                     value = new Unit(20);
                 }
-                // The floor is three times the padding; with Paddind 4 any height under 12 first
-                // sets 12.
+                // The floor is three times the padding; with Paddind 4 any height under 12 becomes
+                // 12.
                 int Vv = this.Paddind * 3;
                 if (value.Value < Vv)
                 {
-                    base.Height = new Unit(Vv);
+                    value = new Unit(Vv);
                 }
                 if (value.Value <= 0)
                 {
                     throw new System.ArgumentException("Height must have a value > 0");
                 }
-                // This assignment always runs, so the floor set above is overwritten by the
-                // requested value unless the zero check throws first.
                 base.Height = value; 
             }
         }
@@ -309,11 +306,10 @@ namespace AjaxControlToolkit
                     value = new Unit(150);
                 }
                 int Vv = this.Paddind * 3;
-                // As with Height, the floor of three times the padding is overwritten by the
-                // requested width on the last line.
+                // As with Height, a width at or below three times the padding becomes that floor.
                 if (value.Value <= Vv)
                 {
-                    base.Width = new Unit(Vv);
+                    value = new Unit(Vv);
                 }
                 if (value.Value <= 0)
                 {
@@ -514,9 +510,8 @@ namespace AjaxControlToolkit
             }
             if (this.AutopostBackStatusChaned && oldStatus != this.Status)
             {
-                // The status event receives the previous status, unlike the postback path in
-                // OnLoad, which passes the new one.
-                OnChangeStatus(new MarqueeStatusChangeEventArgs(oldStatus));
+                // The status event receives the new status, as the postback path in OnLoad does.
+                OnChangeStatus(new MarqueeStatusChangeEventArgs(this.Status));
             }
         }
 
@@ -526,7 +521,7 @@ namespace AjaxControlToolkit
             this.Status = MarqueeStatus.Started;
             if (this.AutopostBackStatusChaned && oldStatus != this.Status)
             {
-                OnChangeStatus(new MarqueeStatusChangeEventArgs(oldStatus));
+                OnChangeStatus(new MarqueeStatusChangeEventArgs(this.Status));
             }
 
         }

@@ -62,7 +62,7 @@ namespace AjaxControlToolkit.Tests
         {
             string url = _site.Page("events.aspx", Events, EventHandlers);
             string page = await _site.Site.Http.GetStringAsync(url + "?stop=1");
-            Assert.Equal("StopLoop StatusChange:Started ", Span(page, "Log"));
+            Assert.Equal("StopLoop StatusChange:Stoped ", Span(page, "Log"));
 
             page = await _site.Site.Http.GetStringAsync(url);
             page = await PostBack(_site.Site.Http, url, page, ("__EVENTTARGET", "M"), ("__EVENTARGUMENT", "Stoped"));
