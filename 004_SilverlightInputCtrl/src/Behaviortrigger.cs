@@ -56,7 +56,7 @@ namespace Silverlight.InputCtrl
         /// A value equal to default(Thickness) counts as unset, and the tooltip then gets thickness
         /// 2.
         /// </summary>
-        public static readonly DependencyProperty TooltipBorderThicknessProperty = DependencyProperty.Register("TooltipBorderThickness", typeof(Thickness), typeof(Behaviortrigger), new PropertyMetadata(null));
+        public static readonly DependencyProperty TooltipBorderThicknessProperty = DependencyProperty.Register("TooltipBorderThickness", typeof(Thickness), typeof(Behaviortrigger), new PropertyMetadata(new Thickness()));
         public Thickness TooltipBorderThickness { get { return (Thickness)GetValue(TooltipBorderThicknessProperty); } set { SetValue(TooltipBorderThicknessProperty, value); } }
 
 
@@ -64,7 +64,7 @@ namespace Silverlight.InputCtrl
         /// A value equal to default(Thickness) counts as unset, and the field border then gets
         /// thickness 1.
         /// </summary>
-        public static readonly DependencyProperty InvalidBorderThicknessProperty = DependencyProperty.Register("InvalidBorderThickness", typeof(Thickness), typeof(Behaviortrigger), new PropertyMetadata(null));
+        public static readonly DependencyProperty InvalidBorderThicknessProperty = DependencyProperty.Register("InvalidBorderThickness", typeof(Thickness), typeof(Behaviortrigger), new PropertyMetadata(new Thickness()));
         public Thickness InvalidBorderThickness { get { return (Thickness)GetValue(InvalidBorderThicknessProperty); } set { SetValue(InvalidBorderThicknessProperty, value); } }
         
         

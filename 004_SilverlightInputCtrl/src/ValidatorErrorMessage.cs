@@ -37,7 +37,7 @@ namespace Silverlight.InputCtrl
         public Double ErrorFontSize { get { return (Double)GetValue(ErrorFontSizeProperty); } set { SetValue(ErrorFontSizeProperty, value); } }
 
 
-        public static readonly DependencyProperty ErrorFontWeightProperty = DependencyProperty.Register("ErrorFontWeight", typeof(FontWeight), typeof(ValidatorErrorMessage), new PropertyMetadata(null));
+        public static readonly DependencyProperty ErrorFontWeightProperty = DependencyProperty.Register("ErrorFontWeight", typeof(FontWeight), typeof(ValidatorErrorMessage), new PropertyMetadata(FontWeights.Normal));
         public FontWeight ErrorFontWeight { get { return (FontWeight)GetValue(ErrorFontWeightProperty); } set { SetValue(ErrorFontWeightProperty, value); } }
     }
 }

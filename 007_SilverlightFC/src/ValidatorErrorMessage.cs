@@ -37,7 +37,7 @@ namespace Silverlight.FC
          DependencyProperty.Register("ErrorFontSize", typeof(Double), typeof(ValidatorErrorMessage), new PropertyMetadata(0.0));
 
         public static readonly DependencyProperty ErrorFontWeightProperty =
-         DependencyProperty.Register("ErrorFontWeight", typeof(FontWeight), typeof(ValidatorErrorMessage), new PropertyMetadata(null));
+         DependencyProperty.Register("ErrorFontWeight", typeof(FontWeight), typeof(ValidatorErrorMessage), new PropertyMetadata(FontWeights.Normal));
         #endregion
 
         #region Public Properties

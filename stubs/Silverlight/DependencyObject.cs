@@ -62,18 +62,10 @@ namespace System.Windows
         internal bool Inherits { get; set; }
 
         /// <summary>
-        /// A null default for a value type reads as that type's default.
+        /// A null default stays null, for a value type too, as in Silverlight: a getter that unboxes
+        /// it throws.
         /// </summary>
-        internal object DefaultValue
-        {
-            get
-            {
-                object value = Metadata.DefaultValue;
-                if (value == null && PropertyType.IsValueType && Nullable.GetUnderlyingType(PropertyType) == null)
-                    value = Activator.CreateInstance(PropertyType);
-                return value;
-            }
-        }
+        internal object DefaultValue { get { return Metadata.DefaultValue; } }
 
         public static DependencyProperty Register(string name, Type propertyType, Type ownerType, PropertyMetadata typeMetadata)
         {
