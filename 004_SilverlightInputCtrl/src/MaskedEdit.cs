@@ -784,7 +784,12 @@ namespace Silverlight.InputCtrl
         {
             // This catches Text set from outside, such as by a binding. When the unmasked value
             // differs from the last accepted one, or the length no longer matches the mask, the
-            // text is read again through LoadText.
+            // text is read again through LoadText. A field left with UnMaskedAtLostfocus keeps its
+            // unmasked text until MaskedEdit_GotFocus loads it back.
+            if (UnMaskedAtLostfocus && _IsLostFocus)
+            {
+                return;
+            }
             if (UnMaskText() != UnMaskText(_LastTextMask.ToString()))
             {
                 _NotChanged = true;
@@ -1119,9 +1124,8 @@ namespace Silverlight.InputCtrl
                 {
                     if (controlSelected == true && shiftSelected == false)
                     {
-                        // Position 0 is clamped by MaskEdit_SelectionChanged to the first input
-                        // slot.
-                        _CursorPosition = 0;
+                        // The caret goes to the first input slot, past any leading literal.
+                        _CursorPosition = _InputFirstPos;
                         Select(_CursorPosition, 0);
                     }
                     else if (controlSelected == true && shiftSelected == true)
@@ -1611,7 +1615,7 @@ namespace Silverlight.InputCtrl
                             txtvalue = tmpsplit[1].ToCharArray();
                             i = 0;
                             pos = NextInputPosition(GetDecimalPosition().Value);
-                            while (i < txtvalue.Length)
+                            while (i < txtvalue.Length && pos <= _InputLastPos)
                             {
                                 if (char.IsNumber(txtvalue[i]))
                                 {
@@ -1672,7 +1676,7 @@ namespace Silverlight.InputCtrl
                             txtvalue = tmpsplit[1].ToCharArray();
                             i = 0;
                             pos = NextInputPosition(_DefaultRightCursorPos);
-                            while (i < txtvalue.Length)
+                            while (i < txtvalue.Length && pos <= _InputLastPos)
                             {
                                 if (char.IsNumber(txtvalue[i]))
                                 {
@@ -2798,14 +2802,14 @@ namespace Silverlight.InputCtrl
                 {
                     if (!string.IsNullOrEmpty(ReplaceEmptyNumeric))
                     {
-                        if (_MaskFormated.Substring(i, 1) == "9")
+                        if (_MaskInputChar[i] == '9')
                         {
                             strBuilder.Append(ReplaceEmptyNumeric);
                         }
                     }
                     if (!string.IsNullOrEmpty(ReplaceEmptyText))
                     {
-                        if (_MaskFormated.Substring(i, 1) == "X")
+                        if (_MaskInputChar[i] == 'X')
                         {
                             strBuilder.Append(ReplaceEmptyText);
                         }

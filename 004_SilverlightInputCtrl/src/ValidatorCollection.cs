@@ -74,7 +74,7 @@ namespace Silverlight.InputCtrl
                         elem.SetValue(ValidatorService.behaviorProperty, _itriger);
                     }
 
-                    if (_itriger.BorderIndicator)
+                    if (_itriger.BorderIndicator && elem is Control)
                     {
                         // The saved border is what the valid state puts back.
                         // ElementBorderThickness reads this value, so it needs this step to have

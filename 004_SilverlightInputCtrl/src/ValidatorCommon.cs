@@ -150,7 +150,7 @@ namespace Silverlight.InputCtrl
                     element.ElementMessage.Visibility = Visibility.Collapsed;
                 }
 
-                if (_itriger.BorderIndicator)
+                if (_itriger.BorderIndicator && elem is Control)
                 {
                     ((Control)elem).BorderBrush = collvalds.ElementBorder;
                     ((Control)elem).BorderThickness = collvalds.ElementBorderThickness;
@@ -278,7 +278,7 @@ namespace Silverlight.InputCtrl
                     }
 
                     // Uses the trigger's invalid border if set, otherwise a red border.
-                    if (_itriger.BorderIndicator)
+                    if (_itriger.BorderIndicator && elem is Control)
                     {
                         if (_itriger.InvalidBorder != null)
                         {
@@ -316,7 +316,7 @@ namespace Silverlight.InputCtrl
                         element.ElementMessage.Visibility = Visibility.Collapsed;
                     }
 
-                    if (_itriger.BorderIndicator)
+                    if (_itriger.BorderIndicator && elem is Control)
                     {
                         ((Control)elem).BorderBrush = collvalds.ElementBorder;
                         ((Control)elem).BorderThickness = collvalds.ElementBorderThickness;
@@ -384,13 +384,13 @@ namespace Silverlight.InputCtrl
         /// <param name="Errors"></param>
         static void CreateTooltip(FrameworkElement element, List<string> Errors)
         {
-            // A new ToolTip is built on every failed run. The message TextBlocks are given a white
-            // foreground explicitly, so TooltipForeground does not change their colour.
+            // A new ToolTip is built on every failed run. The message TextBlocks take their
+            // foreground from it, so TooltipForeground colours them.
             StackPanel stack = new StackPanel();
             stack.Orientation = System.Windows.Controls.Orientation.Vertical;
             foreach (string err in Errors)
             {
-                stack.Children.Add(new TextBlock() { Text = err, Foreground = InvalidDefaultForegroundTooptip(), Margin = new Thickness(5, 2, 5, 2) });
+                stack.Children.Add(new TextBlock() { Text = err, Margin = new Thickness(5, 2, 5, 2) });
             }
 
             ToolTip tp = new ToolTip();

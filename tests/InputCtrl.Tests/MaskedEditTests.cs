@@ -129,6 +129,33 @@ namespace InputCtrl.Tests
             host.Run("show");
             host.Run("type UnMasked 12");
             Assert.Equal("12__ ", unmasked.Text);
+            host.Run("focus MaskNum");
+            Assert.Equal("12", unmasked.Text);
+        }
+
+        [Fact]
+        public void CtrlLeft_PutsTheCaretOnTheFirstSlotPastALeadingLiteral()
+        {
+            TextHost host = TextHost.Start("MaskedEditDemo");
+            MaskedEdit phone = Add(host, "Phone", @"\(999\)\-999");
+            host.Run("show");
+            host.Run("type Phone 12");
+            host.Run("key Phone Left ctrl");
+            host.Run("type Phone 3");
+            Assert.Equal("(32_)-___ ", phone.Text);
+        }
+
+        [Fact]
+        public void NumberLoad_DropsFractionDigitsTheMaskHasNoSlotFor()
+        {
+            TextHost host = TextHost.Start("MaskedEditDemo");
+            MaskedEdit left = Add(host, "Left", "LeftNumber(4.2)");
+            MaskedEdit right = Add(host, "Right", "RightNumber(4.2S)");
+            host.Run("show");
+            left.LoadText(1.2345);
+            right.LoadText(1.234567);
+            Assert.Equal("1,___.23 ", left.Text);
+            Assert.Equal("_,__1.23 + ", right.Text);
         }
 
         [Fact]

@@ -71,6 +71,16 @@ namespace InputCtrl.Tests
             host.Run("type Tip x");
             host.Run("focus KeyUp");
             Assert.Equal("Your name", ToolTipService.GetToolTip(tip));
+
+            // An element that is not a Control has no border to mark, only the tooltip.
+            TextBlock label = new TextBlock { Name = "Label" };
+            ValidatorCollection collection = new ValidatorCollection { PropertyToValidate = "Text" };
+            collection.Add(new RequiredValidator { ErrorMessage = "Required", Group = "Label" });
+            ValidatorService.SetValidators(label, collection);
+            ((Panel)keyUp.Parent).Children.Add(label);
+            Assert.DoesNotContain("unhandled", host.Run("show"));
+            Assert.False(ValidatorManager.Validate("Label"));
+            Assert.Contains("tooltip=\"Required\"", host.Run("show Label"));
         }
 
         [Fact]
