@@ -286,13 +286,13 @@ namespace Silverlight.FC
 
             switch (this.Operator)
             {
-                // Equal and NotEqual always compare text in CultureCompare, whatever DataTye is.
-                // Under Double, "1.0" and "1" are therefore not equal.
+                // Equal and NotEqual compare parsed values as the ordering operators do, so under
+                // Double "1.0" and "1" are equal.
                 case OperatorCompare.Equal:
-                    this.IsValidResult = 0 == String.Compare(valueProperty, valueToCompare, CultureCompare, CompareOptions.StringSort);
+                    this.IsValidResult = IsEqualValue(valueProperty, valueToCompare);
                     break;
                 case OperatorCompare.NotEqual:
-                    this.IsValidResult = 0 != String.Compare(valueProperty, valueToCompare, CultureCompare, CompareOptions.StringSort);
+                    this.IsValidResult = !IsEqualValue(valueProperty, valueToCompare);
                     break;
                 case OperatorCompare.GreaterThan:
                     // Ordering operators compare parsed values for numeric and date types and
@@ -410,6 +410,25 @@ namespace Silverlight.FC
                     break;
             }
             return this.IsValidResult;
+        }
+
+        /// <summary>
+        /// Equality as DataTye reads both values: parsed numbers and dates, culture text for
+        /// String.
+        /// </summary>
+        private bool IsEqualValue(string valueProperty, string valueToCompare)
+        {
+            switch (this.DataTye)
+            {
+                case CompareDataType.Integer:
+                    return int.Parse(valueProperty, CultureCompare) == int.Parse(valueToCompare, CultureCompare);
+                case CompareDataType.Double:
+                    return double.Parse(valueProperty, NumberStyles.Number, CultureCompare) == double.Parse(valueToCompare, NumberStyles.Number, CultureCompare);
+                case CompareDataType.DateTime:
+                    return DateTime.Parse(valueProperty, CultureCompare, DateTimeStyles.AssumeLocal) == DateTime.Parse(valueToCompare, CultureCompare, DateTimeStyles.AssumeLocal);
+                default:
+                    return 0 == String.Compare(valueProperty, valueToCompare, CultureCompare, CompareOptions.StringSort);
+            }
         }
     }
 

@@ -776,7 +776,7 @@ namespace Silverlight.FC
                     if ((Control) && (Shift) && (e.Key == Key.End))
                     {
                         int selEndpos = _InputLastPos - _CursorPosition + 1;
-                        this.Select(_InputFirstPos, selEndpos);
+                        this.Select(_CursorPosition, selEndpos);
                     }
                     else
                     {
@@ -821,7 +821,7 @@ namespace Silverlight.FC
                 }
                 // Other keys need the caret on an input cell, or at the anchor in right-aligned
                 // mode with a free cell to its left.
-                if ((_CursorPosition >= _InputFirstPos) && (_CursorPosition <= _InputLastPos) && (!_keyPreviewValid))
+                if ((_CursorPosition >= _InputFirstPos) && ((_CursorPosition <= _InputLastPos) || (_Rightbehavior && _CursorPosition == _DefaultRightCursorPos)) && (!_keyPreviewValid))
                 {
                     _SavedPreview = null;
                     if (_Rightbehavior && _CursorPosition == _DefaultRightCursorPos)
@@ -911,7 +911,7 @@ namespace Silverlight.FC
 
             char[] InputKeys = FormatedDataInput.ToCharArray();
             char[] MaskFormated = _MaskFormated.ToCharArray();
-            char[] MaskTemplate = _MaskToApply.ToCharArray();
+            char[] MaskTemplate = _MaskTemplate;
 
             int key_pos = -1;
             for (int i = 0; i < _MaskInternalType.Length; i++)
@@ -936,7 +936,7 @@ namespace Silverlight.FC
                     // next input cell. Example: with "99/99", both "12/05" and "1205" fill all
                     // four digits.
                     if ((key_pos < InputKeys.Length) && (MaskFormated[i] != InputKeys[key_pos])
-                        && (MaskTemplate[key_pos] != InputKeys[key_pos]))
+                        && (MaskTemplate[i] != InputKeys[key_pos]))
                             key_pos--;
 
                 }
@@ -1096,7 +1096,9 @@ namespace Silverlight.FC
             StringBuilder auxText = new StringBuilder();
             StringBuilder testText = new StringBuilder();
 
-            for (int i = StartPos; i< _MaskInternalType.Length; i++)
+            // Right of the anchor are the decimals, which a shift of the whole part leaves alone.
+            int EndPos = (_Rightbehavior && StartPos < _DefaultRightCursorPos) ? _DefaultRightCursorPos : _MaskInternalType.Length;
+            for (int i = StartPos; i< EndPos; i++)
             {
                 if (_MaskInternalType[i] == (char)InternalTypeEnum.inputedChar)
                 {

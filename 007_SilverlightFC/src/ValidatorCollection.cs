@@ -133,7 +133,7 @@ namespace Silverlight.FC {
                 
                 if (elemBehaviortrigger != null)
                 {
-                    if (elemBehaviortrigger.BorderIndicador == true)
+                    if (elemBehaviortrigger.BorderIndicador == true && elem is Control)
                     {
                         _saveBorder = (elem as Control).BorderBrush;
                         _saveBorderThickness = (elem as Control).BorderThickness;

@@ -123,7 +123,7 @@ namespace Silverlight.FC
 
         /// <summary>
         /// With a property name, the value comes from that public property by reflection. It is
-        /// null when the property does not exist, and a null property value throws on ToString.
+        /// null when the property does not exist or holds null.
         /// Without a name, only TextBox and PasswordBox yield text; other elements yield null.
         /// </summary>
         internal static String GetValueText(FrameworkElement element, String PropertyName)
@@ -136,7 +136,8 @@ namespace Silverlight.FC
                 if (prop != null)
                 {
                     var obj = prop.GetValue(element, null);
-                    value = obj.ToString();
+                    if (obj != null)
+                        value = obj.ToString();
                 }
                 return value;
             }
@@ -194,8 +195,8 @@ namespace Silverlight.FC
 
         /// <summary>
         /// Runs every enabled validator, collects the messages of those that fail, and then either
-        /// shows errors or restores the element's saved border and tooltip. The behavior attached
-        /// property must be set, because it is read without a null check in both branches.
+        /// shows errors or restores the element's saved border and tooltip. Without a behavior
+        /// attached property only the message hosts change.
         /// </summary>
         internal static void OnValidate(object sender)
         {
@@ -265,11 +266,13 @@ namespace Silverlight.FC
                                 }
                             }else if(element2Show is Panel || element2Show is Border)
                             {
-                                // For a Panel, a new stack is added on every failed validation
-                                // without removing the previous one. A Border's single child is
-                                // replaced instead.
+                                // A Panel's children and a Border's single child are replaced
+                                // by the new stack.
                                 if(element2Show is Panel)
+                                {
+                                    (element2Show as Panel).Children.Clear();
                                     (element2Show as Panel).Children.Add(CreateStackErro(PsErrors, vldmsg));
+                                }
                                 else
                                     (element2Show as Border).Child = CreateStackErro(PsErrors, vldmsg);
                             }
@@ -278,10 +281,10 @@ namespace Silverlight.FC
                     }
 
                     // Set Border InValid
-                    if (Behavior.BorderIndicador)
+                    if (Behavior != null && Behavior.BorderIndicador && element is Control)
                     {
-                        // Border styling casts to Control, so BorderIndicador assumes the element
-                        // is a Control. The fallback is a red border of thickness 1.
+                        // Only a Control has a border to style. The fallback is a red border of
+                        // thickness 1.
                         if(Behavior.InvalidBorder != null)
                             (element as Control).BorderBrush = Behavior.InvalidBorder;
                         else
@@ -293,7 +296,7 @@ namespace Silverlight.FC
                     }
 
                     // Set Tooltip InValid
-                    if (Behavior.MessageTooltip)
+                    if (Behavior != null && Behavior.MessageTooltip)
                     {
                         CreateTooltip(element, PsErrors);
                     }
@@ -305,13 +308,13 @@ namespace Silverlight.FC
                         vldmsg.ElementMessage.Visibility = Visibility.Collapsed;
                     }
                     // Remove Border InValid
-                    if (Behavior.BorderIndicador)
+                    if (Behavior != null && Behavior.BorderIndicador && element is Control)
                     {
                         (element as Control).BorderBrush = validators.ElementBorder;
                         (element as Control).BorderThickness = validators.ElementBorderThickness;
                     }
                     // Remove Tooltip InValid
-                    if (Behavior.MessageTooltip)
+                    if (Behavior != null && Behavior.MessageTooltip)
                     {
                         // Puts back the original tooltip, replacing the error tooltip created by
                         // CreateTooltip.
@@ -365,8 +368,7 @@ namespace Silverlight.FC
                 vsp.Children.Add( 
                     new TextBlock
                         {
-                            Text = error,Foreground = 
-                            InvalidDefaultForegroundTooptip(),
+                            Text = error,
                             Margin = new Thickness(5, 2, 5, 2), 
                 }
                 );

@@ -52,6 +52,16 @@ namespace SilverlightFC.Tests
             Assert.Contains("#mskTotal text=\"$ 12,345.__ \" caret=8", host.Run("type mskTotal 12345"));
             Assert.Contains("#mskTotal text=\"$ _1,234.__ \" caret=8", host.Run("key mskTotal Back"));
             Assert.Contains("#mskTotal text=\"$ _1,234.5_ \" caret=10", host.Run("type mskTotal .5"));
+            // Back at the anchor, a digit moves only the whole part; the decimals stay.
+            host.Run("focus mskPhone");
+            Assert.Contains("#mskTotal text=\"$ 12,346.5_ \" caret=8", host.Run("type mskTotal 6"));
+
+            // With no decimals the anchor is past the last cell, and digits still come in there.
+            var whole = new MaskEdit { Name = "mskWhole", Mask = "RIGHTNUMBER(3.0)", CultureInput = "en-US" };
+            host.Find<StackPanel>("LayoutRoot").Children.Add(whole);
+            host.Run("show");
+            host.Run("type mskWhole 12");
+            Assert.Equal("_12 ", whole.Text);
         }
 
         [Fact]
@@ -64,6 +74,14 @@ namespace SilverlightFC.Tests
             Assert.Contains("#mskAmount text=\"-1234,5_ \"", screen);
             Assert.Contains("#mskDate text=\"24.12.2009 18:30 \"", screen);
             Assert.Contains("#txtValues text=\"5551234567 | ABC123 | -1234.5 | 24/12/200918:30 | \"", screen);
+
+            // A '.' in the value is the mask's separator even where the culture shows another one
+            // and the cells do not line up with the mask's characters.
+            var total = new MaskEdit { Name = "mskReal", Mask = "RIGHTNUMBER($5.2)", CultureInput = "pt-BR" };
+            host.Find<StackPanel>("LayoutRoot").Children.Add(total);
+            host.Run("show");
+            total.LoadText("12345.67");
+            Assert.Equal("R$ 12.345,67 ", total.Text);
         }
 
         [Fact]

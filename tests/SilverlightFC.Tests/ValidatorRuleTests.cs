@@ -36,6 +36,15 @@ namespace SilverlightFC.Tests
             var regex = new RegExpresisonValidator { Expression = @"^\d+$" };
             Assert.True(Check(regex, " 12 ") && Check(regex, ""));
             Assert.False(Check(regex, "1a"));
+
+            // A named property that holds null reads as no value.
+            required.InitValidator(new Picker(), "Choice");
+            Assert.False(required.Validate());
+        }
+
+        private class Picker : ComboBox
+        {
+            public string Choice { get; set; }
         }
 
         [Fact]
@@ -52,6 +61,9 @@ namespace SilverlightFC.Tests
             var integer = new CompareValidator { DataTye = CompareDataType.Integer, Operator = OperatorCompare.DataTypeCheck };
             Assert.True(Check(integer, "42"));
             Assert.False(Check(integer, "4.2"));
+
+            var same = new CompareValidator { DataTye = CompareDataType.Double, Operator = OperatorCompare.Equal, ValueToCompare = "1", CultureInput = "en-US" };
+            Assert.True(Check(same, "1.0"));
 
             var text = new CompareValidator { Operator = OperatorCompare.NotEqual, ValueToCompare = "abc" };
             Assert.False(Check(text, "abc"));
@@ -86,6 +98,9 @@ namespace SilverlightFC.Tests
             host.Run("type txtUser A");
             screen = host.Run("focus txtPassword").Replace("\r", "");
             Assert.Contains("StackPanel #errUser\n      StackPanel\n        TextBlock text=\"User is 3 to 8 characters\"\n        TextBlock text=\"User is lower-case letters and digits\"", screen);
+            host.Run("type txtUser B");
+            screen = host.Run("focus txtPassword");
+            Assert.Equal(2, screen.Split("TextBlock text=\"User is 3 to 8 characters\"").Length);
         }
 
         [Fact]
@@ -114,6 +129,20 @@ namespace SilverlightFC.Tests
             host.Run("type txtPassword pw");
             host.Run("type txtConfirm pw");
             Assert.Contains("#txtStatus text=\"Account registered\"", host.Run("click lnkRegister"));
+
+            // A field with no behavior changes only its messages; one that is no Control gets no border.
+            var nick = new TextBox { Name = "txtNick" };
+            ValidatorService.SetValidators(nick, new ValidatorCollection { new RequiredValidator { Group = "Nick" } });
+            var note = new TextBlock { Name = "txtNote" };
+            var notes = new ValidatorCollection { new RequiredValidator { Group = "Nick", ErrorMessage = "Note is required" } };
+            notes.PropertyToValidate = "Text";
+            ValidatorService.Setbehavior(note, new Behaviortrigger());
+            ValidatorService.SetValidators(note, notes);
+            host.Find<StackPanel>("LayoutRoot").Children.Add(nick);
+            host.Find<StackPanel>("LayoutRoot").Children.Add(note);
+            Assert.DoesNotContain("unhandled", host.Run("show"));
+            Assert.False(ValidatorManager.Validate("Nick"));
+            Assert.Contains("#txtNote text=\"\" tooltip=\"Note is required\"", host.Run("show txtNote"));
         }
 
         [Fact]
