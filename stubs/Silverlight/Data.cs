@@ -114,7 +114,7 @@ namespace System.Windows.Data
             else if (value != null && _property.PropertyType == typeof(string))
                 value = value.ToString();
             if (value == null)
-                value = _property.DefaultValue;
+                value = _property.Metadata.DefaultValue;
             _updatingTarget = true;
             try
             {

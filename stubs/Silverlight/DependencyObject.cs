@@ -61,12 +61,6 @@ namespace System.Windows
         internal PropertyMetadata Metadata { get; private set; }
         internal bool Inherits { get; set; }
 
-        /// <summary>
-        /// A null default stays null, for a value type too, as in Silverlight: a getter that unboxes
-        /// it throws.
-        /// </summary>
-        internal object DefaultValue { get { return Metadata.DefaultValue; } }
-
         public static DependencyProperty Register(string name, Type propertyType, Type ownerType, PropertyMetadata typeMetadata)
         {
             return new DependencyProperty(name, propertyType, ownerType, typeMetadata);
@@ -101,7 +95,9 @@ namespace System.Windows
                 if (parent != null)
                     return parent.GetValue(dp);
             }
-            return dp.DefaultValue;
+            // A null default stays null, for a value type too, as in Silverlight: a getter that
+            // unboxes it throws.
+            return dp.Metadata.DefaultValue;
         }
 
         internal bool HasLocalValue(DependencyProperty dp)
