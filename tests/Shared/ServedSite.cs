@@ -13,34 +13,34 @@ namespace Tests.Shared
     /// </summary>
     public sealed class ServedSite : IDisposable
     {
-        private readonly Process _serve;
-        public readonly int Port;
-        public readonly HttpClient Http;
+        private Process _serve;
+        public int Port { get; private set; }
+        public HttpClient Http { get; private set; }
 
         public ServedSite(string folder)
         {
-            Port = FreePort();
-            _serve = Process.Start(new ProcessStartInfo("/bin/bash", $"serve.sh \"{Path.Combine(Root, folder)}\" {Port}")
+            // serve.sh stops when nginx or Mono can't take its port (another server may take a free
+            // port first), and Mono may be slow to answer on a busy machine: start again on a new port.
+            for (int attempt = 1; ; attempt++)
             {
-                WorkingDirectory = Root,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true,
-            });
-            Http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = new Uri(Url), Timeout = TimeSpan.FromMinutes(3) };
-            for (int i = 0; i < 600; i++)
-            {
-                try { using (new TcpClient("127.0.0.1", Port)) break; }
-                catch (SocketException) { Thread.Sleep(100); }
+                Port = FreePort();
+                _serve = Process.Start(new ProcessStartInfo("/bin/bash", $"serve.sh \"{Path.Combine(Root, folder)}\" {Port}")
+                {
+                    WorkingDirectory = Root,
+                    RedirectStandardOutput = true,
+                    RedirectStandardError = true,
+                });
+                Http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = new Uri(Url), Timeout = TimeSpan.FromMinutes(3) };
+                // nginx listens before Mono answers behind it: wait for an answer other than 502.
+                for (int i = 0; i < 900 && !_serve.HasExited; i++)
+                {
+                    try { if (Http.GetAsync("").Result.StatusCode != System.Net.HttpStatusCode.BadGateway) return; }
+                    catch (AggregateException) { }
+                    Thread.Sleep(100);
+                }
+                Dispose();
+                if (attempt == 3) throw new InvalidOperationException("serve.sh did not answer on " + Port);
             }
-            // nginx listens before Mono answers behind it: wait for an answer other than 502.
-            for (int i = 0; i < 600; i++)
-            {
-                try { if (Http.GetAsync("").Result.StatusCode != System.Net.HttpStatusCode.BadGateway) return; }
-                catch (AggregateException) { }
-                Thread.Sleep(100);
-            }
-            Dispose();
-            throw new InvalidOperationException("serve.sh did not answer on " + Port);
         }
 
         public string Url => $"http://127.0.0.1:{Port}/";
