@@ -1,5 +1,5 @@
 // Stands in for the toolkit's own base (served by no registry): the attributes and script
-// holders that 001_AjaxControlToolkit's extenders carry, read by ExtenderControlBase.
+// holders that the AjaxControlToolkit project's extenders carry, read by ExtenderControlBase.
 using System;
 
 namespace AjaxControlToolkit

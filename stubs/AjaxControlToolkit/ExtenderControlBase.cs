@@ -1,5 +1,5 @@
 // Stands in for the toolkit's own base (served by no registry): ExtenderControlBase over
-// System.Web.UI.ExtenderControl, with just what 001_AjaxControlToolkit's extenders call.
+// System.Web.UI.ExtenderControl, with just what the AjaxControlToolkit project's extenders call.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

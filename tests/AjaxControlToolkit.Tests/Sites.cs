@@ -13,7 +13,7 @@ namespace AjaxControlToolkit.Tests
     /// <summary>The example page, served once for every test in the "example" collection.</summary>
     public sealed class ExampleSite : IDisposable
     {
-        public readonly ServedSite Site = new ServedSite("001_AjaxControlToolkit/example");
+        public readonly ServedSite Site = new ServedSite("AjaxControlToolkit.Example");
         public string Url => Site.Url + "Default.aspx";
         public void Dispose() => Site.Dispose();
     }
@@ -32,7 +32,7 @@ namespace AjaxControlToolkit.Tests
 
         public RuleSite()
         {
-            string example = Path.Combine(ServedSite.Root, "001_AjaxControlToolkit/example");
+            string example = Path.Combine(ServedSite.Root, "AjaxControlToolkit.Example");
             Directory.CreateDirectory(Path.Combine(_folder, "bin"));
             foreach (string dll in Directory.GetFiles(Path.Combine(example, "bin"), "*.dll"))
                 File.Copy(dll, Path.Combine(_folder, "bin", Path.GetFileName(dll)));

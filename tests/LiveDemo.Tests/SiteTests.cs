@@ -13,7 +13,7 @@ namespace LiveDemo.Tests
 {
     public class SiteTests
     {
-        private const string Site = "005_LiveDemoInputCtrl/src";
+        private const string Site = "LiveDemo.InputCtrl";
 
         private static string DateLabel(string html) =>
             Regex.Match(html, "id=\"ctl00_LblDtServer\">([^<]*)<").Groups[1].Value;
