@@ -275,10 +275,10 @@ namespace AjaxControlToolkit
                 }
                 // The floor is three times the padding; with Paddind 4 any height under 12 becomes
                 // 12.
-                int Vv = this.Paddind * 3;
-                if (value.Value < Vv)
+                int minSize = this.Paddind * 3;
+                if (value.Value < minSize)
                 {
-                    value = new Unit(Vv);
+                    value = new Unit(minSize);
                 }
                 if (value.Value <= 0)
                 {
@@ -305,11 +305,11 @@ namespace AjaxControlToolkit
                 {
                     value = new Unit(150);
                 }
-                int Vv = this.Paddind * 3;
+                int minSize = this.Paddind * 3;
                 // As with Height, a width at or below three times the padding becomes that floor.
-                if (value.Value <= Vv)
+                if (value.Value <= minSize)
                 {
-                    value = new Unit(Vv);
+                    value = new Unit(minSize);
                 }
                 if (value.Value <= 0)
                 {
@@ -675,9 +675,9 @@ namespace AjaxControlToolkit
 
             if (this.Font.Names.Length != 0)
             {
-                foreach (string tz in this.Font.Names)
+                foreach (string fontName in this.Font.Names)
                 {
-                    S_font_style = S_font_style + tz + ",";
+                    S_font_style = S_font_style + fontName + ",";
                 }
                 // Removes the trailing comma; for Names {"Arial","Verdana"} the result is
                 // "Arial,Verdana".
@@ -752,7 +752,7 @@ namespace AjaxControlToolkit
                     {
                         // The text is narrowed by the left and right padding: a 200px width with
                         // Paddind 5 gives 190px.
-                        Com_TextContainer.Style.Add("width", ((double)this.Width.Value - (2 * this.Paddind)).ToString() + "px");
+                        Com_TextContainer.Style.Add("width", (this.Width.Value - (2 * this.Paddind)).ToString() + "px");
                     }
                 }
 
@@ -797,7 +797,7 @@ namespace AjaxControlToolkit
                     else
                     {
                         Com_ScrollContainer.Style.Add("left", "0px");
-                        Com_ScrollContainer.Style.Add("width", ((double)this.Width.Value - (2 * this.Paddind)).ToString() + "px");
+                        Com_ScrollContainer.Style.Add("width", (this.Width.Value - (2 * this.Paddind)).ToString() + "px");
 
                     }
                 }

@@ -69,15 +69,15 @@ namespace AjaxControlToolkit
         /// </summary>
         private static bool IncludeControl(Control serverControl)
         {
-            bool flag = false;
+            bool isButton = false;
             if (typeof(Button).IsInstanceOfType(serverControl)
                 || typeof(LinkButton).IsInstanceOfType(serverControl)
                 || typeof(ImageButton).IsInstanceOfType(serverControl)
                 )
             {
-                flag = true;
+                isButton = true;
             }
-            return flag;
+            return isButton;
         }
     }
 
