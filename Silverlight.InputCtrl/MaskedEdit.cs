@@ -438,7 +438,7 @@ namespace Silverlight.InputCtrl
             {
                 // Keys are classified with the display culture. Each branch first restores the
                 // last accepted text, because Text still holds the inserted key.
-                bool isNextivepoint = KeyHelper.IsNegativeSignal(key, _CultureInfoDisplay);
+                bool isNegativepoint = KeyHelper.IsNegativeSignal(key, _CultureInfoDisplay);
                 bool isPositivepoint = KeyHelper.IsPositiveSignal(key, _CultureInfoDisplay);
 
                 bool isDecimalPlaceholder = KeyHelper.IsDecimalPlacehoder(key, _CultureInfoDisplay);
@@ -450,10 +450,10 @@ namespace Silverlight.InputCtrl
 
                 bool modified = false;
 
-                if (isPositivepoint || isNextivepoint)
+                if (isPositivepoint || isNegativepoint)
                 {
                     modified = true;
-                    if (isNextivepoint)
+                    if (isNegativepoint)
                     {
                         if (NegativeBackground != null)
                         {
@@ -477,7 +477,7 @@ namespace Silverlight.InputCtrl
                     int[] txtpos = GetSignalPosition();
                     foreach (int poss in txtpos)
                     {
-                        if (isNextivepoint)
+                        if (isNegativepoint)
                         {
                             txt[poss] = CultureHelper.GetNegativeSignal(_CultureInfoDisplay).ToCharArray()[0];
                         }
@@ -1011,8 +1011,8 @@ namespace Silverlight.InputCtrl
             bool shiftSelected = ((System.Windows.Input.Keyboard.Modifiers & System.Windows.Input.ModifierKeys.Shift) == System.Windows.Input.ModifierKeys.Shift);
 
             bool isDelKey = (e.Key == System.Windows.Input.Key.Delete);
-            bool isLackKey = (e.Key == System.Windows.Input.Key.Back);
-            if (isDelKey || isLackKey)
+            bool isBackKey = (e.Key == System.Windows.Input.Key.Back);
+            if (isDelKey || isBackKey)
             {
                 if (_Rightbehavior && _CursorPosition == _DefaultRightCursorPos)
                 {
@@ -1023,7 +1023,7 @@ namespace Silverlight.InputCtrl
                         Select(_CursorPosition + 1, base.SelectionLength - 1);
                         ClearValueToMask();
 
-                        if (isLackKey)
+                        if (isBackKey)
                         {
                             ShiftRight();
                         }
@@ -1361,25 +1361,25 @@ namespace Silverlight.InputCtrl
             else
             {
                 string pattern = CultureLoad.DateTimeFormat.ShortDatePattern;
-                string[] oarr = pattern.Split(CultureHelper.GetDateplaceholder(CultureLoad).ToCharArray());
+                string[] patternParts = pattern.Split(CultureHelper.GetDateplaceholder(CultureLoad).ToCharArray());
                 pattern = "";
                 string sep = CultureHelper.GetDateplaceholder(CultureLoad);
-                foreach (string o in oarr)
+                foreach (string part in patternParts)
                 {
-                    if (o.Length > 2)
+                    if (part.Length > 2)
                     {
                         if (_DataType == InputDataType.DateY2)
                         {
-                            pattern += o.Substring(0, 2) + sep;
+                            pattern += part.Substring(0, 2) + sep;
                         }
                         else
                         {
-                            pattern += o + sep;
+                            pattern += part + sep;
                         }
                     }
                     else
                     {
-                        pattern += o + sep;
+                        pattern += part + sep;
                     }
                 }
                 // The loop appends a separator after every part, so the last one is dropped.
@@ -2237,7 +2237,7 @@ namespace Silverlight.InputCtrl
                 string[] ar = defaultMask.Split(new char[] { '.' });
 
                 bool dollar = false;
-                bool stirling = false;
+                bool isNegativePointLeft = false;
 
                 bool isEuroRight = false;
 
@@ -2245,7 +2245,7 @@ namespace Silverlight.InputCtrl
 
                 bool isPercentualRight = false;
 
-                string negativepart = "";
+                string integerpart = "";
                 string decimalpart = "";
                 int len = 0;
 
@@ -2268,7 +2268,7 @@ namespace Silverlight.InputCtrl
                         }
                         else
                         {
-                            stirling = true;
+                            isNegativePointLeft = true;
                         }
                         defaultMask = defaultMask.Substring(1);
                     }
@@ -2281,7 +2281,7 @@ namespace Silverlight.InputCtrl
                         }
                         else
                         {
-                            stirling = true;
+                            isNegativePointLeft = true;
                         }
                         defaultMask = defaultMask.Substring(1);
                     }
@@ -2295,16 +2295,16 @@ namespace Silverlight.InputCtrl
                     //mask ok
                     if (isvalid == true)
                     {
-                        negativepart = "";
+                        integerpart = "";
                         // Grouping commas are added every three digits from the right: 6 gives
                         // "999,999".
                         for (int i = 0; i < len; i++)
                         {
                             if (i % 3 == 0 && i > 0)
                             {
-                                negativepart = "," + negativepart;
+                                integerpart = "," + integerpart;
                             }
-                            negativepart = "9" + negativepart;
+                            integerpart = "9" + integerpart;
                         }
                     }
                 }
@@ -2352,19 +2352,19 @@ namespace Silverlight.InputCtrl
                 if (isvalid == true)
                 {
                     _MaskToApply = "";
-                    if (dollar && !stirling)
+                    if (dollar && !isNegativePointLeft)
                     {
                         _MaskToApply = "$*";
                     }
-                    else if (!dollar && stirling)
+                    else if (!dollar && isNegativePointLeft)
                     {
                         _MaskToApply = "S*";
                     }
-                    else if (dollar && stirling)
+                    else if (dollar && isNegativePointLeft)
                     {
                         _MaskToApply = "$*S*";
                     }
-                    _MaskToApply += negativepart;
+                    _MaskToApply += integerpart;
                     if (!string.IsNullOrEmpty(decimalpart))
                     {
                         _MaskToApply = _MaskToApply + "." + decimalpart;
@@ -2707,7 +2707,7 @@ namespace Silverlight.InputCtrl
             // _ShiftLeftOnDelete is set only when every input slot has the same mask character,
             // for example all '9'.
             char charbefore = '\0';
-            bool ReplaceEmptyIfText = true;
+            bool allSlotsSameChar = true;
             foreach (char c in valid_domain_pos)
             {
                 if (c != _NoInputChar)
@@ -2718,12 +2718,12 @@ namespace Silverlight.InputCtrl
                     }
                     else if (charbefore != c)
                     {
-                        ReplaceEmptyIfText = false;
+                        allSlotsSameChar = false;
                         break;
                     }
                 }
             }
-            if (ReplaceEmptyIfText)
+            if (allSlotsSameChar)
             {
                 if (charbefore != '\0')
                 {
