@@ -327,13 +327,13 @@ namespace Silverlight.FC
                             {
                                 // Greater-or-equal for strings: greater first, then equal under
                                 // the same culture comparison.
-                                bool isValidCalnonorCompare = String.Compare(valueProperty, valueToCompare, CultureCompare, CompareOptions.StringSort) > 0;
+                                bool isGreaterOrEqual = String.Compare(valueProperty, valueToCompare, CultureCompare, CompareOptions.StringSort) > 0;
 
-                                if (!isValidCalnonorCompare)
-                                    isValidCalnonorCompare = 0 == String.Compare(valueProperty, valueToCompare, CultureCompare, CompareOptions.StringSort);
+                                if (!isGreaterOrEqual)
+                                    isGreaterOrEqual = 0 == String.Compare(valueProperty, valueToCompare, CultureCompare, CompareOptions.StringSort);
 
 
-                                this.IsValidResult = isValidCalnonorCompare;
+                                this.IsValidResult = isGreaterOrEqual;
                             }
                             break;
                         case CompareDataType.Integer:
@@ -383,12 +383,12 @@ namespace Silverlight.FC
                             {
                                 // Less-or-equal for strings: less first, then equal under the same
                                 // culture comparison.
-                                bool isValidCalnonorCompare = String.Compare(valueProperty, valueToCompare, CultureCompare, CompareOptions.StringSort) < 0;
+                                bool isLessOrEqual = String.Compare(valueProperty, valueToCompare, CultureCompare, CompareOptions.StringSort) < 0;
 
-                                if (!isValidCalnonorCompare)
-                                    isValidCalnonorCompare = 0 == String.Compare(valueProperty, valueToCompare, CultureCompare, CompareOptions.StringSort);
+                                if (!isLessOrEqual)
+                                    isLessOrEqual = 0 == String.Compare(valueProperty, valueToCompare, CultureCompare, CompareOptions.StringSort);
 
-                                this.IsValidResult = isValidCalnonorCompare;
+                                this.IsValidResult = isLessOrEqual;
                             }
                             break;
                         case CompareDataType.Integer:

@@ -32,19 +32,19 @@ namespace Silverlight.FC
         /// </summary>
         protected override void OnClick()
         {
-            bool result = true;
-            bool result2 = true;
+            bool fullResult = true;
+            bool alwaysEmptyGroupResult = true;
             if (Application.Current.Resources.Contains("__ValidatorManager.Context"))
             {
-                result = ValidatorManager.Validate(GroupValidator);
+                fullResult = ValidatorManager.Validate(GroupValidator);
                 // The empty group is validated as well only when asked for and when a named group
                 // is set; with no group, the first call already covered it.
                 if (ValidateAlwaysEmptyGroup && !string.IsNullOrEmpty(GroupValidator))
                 {
-                    result2 = ValidatorManager.Validate();
+                    alwaysEmptyGroupResult = ValidatorManager.Validate();
                 }
             }
-            if (result && result2)
+            if (fullResult && alwaysEmptyGroupResult)
             {
                 base.OnClick();
             }

@@ -1104,7 +1104,7 @@ namespace Silverlight.FC
                 {
                     auxText.Append(MaskFormated[i]);
                     MaskFormated[i] = this.PromptCharacter;
-                    _MaskInternalType[i] = (char)0;
+                    _MaskInternalType[i] = (char)InputCharType.noInputeChar;
                 }
             }
             int pos = StartPos;
@@ -1140,7 +1140,7 @@ namespace Silverlight.FC
                 {
                     auxText.Append(MaskFormated[i]);
                     MaskFormated[i] = this.PromptCharacter;
-                    _MaskInternalType[i] = (char)0;
+                    _MaskInternalType[i] = (char)InputCharType.noInputeChar;
                 }
             }
             // The last collected character is the one being deleted. The rest are placed back from
@@ -1181,7 +1181,7 @@ namespace Silverlight.FC
                 {
                     if (_MaskInternalType[i] == (char)InternalTypeEnum.inputedChar)
                     {
-                        _MaskInternalType[i] = (char)0;
+                        _MaskInternalType[i] = (char)InputCharType.noInputeChar;
                         test.Append(this.PromptCharacter);
                     }
                     else
@@ -1360,7 +1360,7 @@ namespace Silverlight.FC
                     bEscape = false;
                     continue;
                 }
-                if (Charmask == '\\')
+                if (Charmask == _EscapeChar)
                 {
                     bEscape = true;
                     continue;
@@ -1430,7 +1430,7 @@ namespace Silverlight.FC
                     maskOriginalChar.Add('\0');
                     continue;
                 }
-                if (Charmask == '\\')
+                if (Charmask == _EscapeChar)
                 {
                     bEscape = true;
                     continue;

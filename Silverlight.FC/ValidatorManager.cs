@@ -126,7 +126,7 @@ namespace Silverlight.FC
             foreach (IBaseValidator bValidator in validators)
             {
                 bValidator.Enabled = false;
-                FrameworkElement elem = bValidator.ElementValidator as FrameworkElement;
+                FrameworkElement elem = bValidator.ElementValidator;
                 if (elem != null)
                 {
                     // Error messages are matched by the field's Name, so a field without a Name

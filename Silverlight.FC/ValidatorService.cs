@@ -216,9 +216,9 @@ namespace Silverlight.FC
                 {
                     // Disabled validators are skipped, so they never add a message or affect
                     // ChangedStatus.
-                    if( ((IBaseValidator)v).Enabled && !v.Validate() )
+                    if( v.Enabled && !v.Validate() )
                     {
-                        PsErrors.Add(((IBaseValidator)v).ErrorMessage);
+                        PsErrors.Add(v.ErrorMessage);
                     }
                 }
                 if (PsErrors.Count!=0)
