@@ -13,7 +13,7 @@ using System.Threading.Tasks;
 namespace AjaxControlToolkit.Tests
 {
     /// <summary>
-    /// Headless Chromium driven over the DevTools protocol, for the jobs that need the mouse or the
+    /// Headless Chromium driven over the DevTools protocol, for the tests that need the mouse or the
     /// keyboard. Alerts are accepted and kept in Alerts. Dispose stops Chromium by its id.
     /// </summary>
     public sealed class Browser : IDisposable

@@ -5,13 +5,13 @@ using static AjaxControlToolkit.Tests.Forms;
 
 namespace AjaxControlToolkit.Tests
 {
-    /// <summary>One test per job, through the served example page.</summary>
+    /// <summary>The Marquee, BalloonToolTip and TextCount controls, through the served example page.</summary>
     [Collection("example")]
-    public class JobTests
+    public class ExamplePageTests
     {
         private readonly ExampleSite _example;
 
-        public JobTests(ExampleSite example) => _example = example;
+        public ExamplePageTests(ExampleSite example) => _example = example;
 
         [Fact]
         public async Task Marquee_renders_and_its_server_Stop_and_Start_and_a_status_postback_reach_StatusChange()

@@ -6,7 +6,7 @@ using static AjaxControlToolkit.Tests.Forms;
 
 namespace AjaxControlToolkit.Tests
 {
-    /// <summary>The rules, branches and error paths the jobs rest on, each on a page of its own.</summary>
+    /// <summary>The rules, branches and error paths the example page rests on, each on a page of its own.</summary>
     public class RuleTests : IClassFixture<RuleSite>
     {
         private readonly RuleSite _site;

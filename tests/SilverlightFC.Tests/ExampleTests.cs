@@ -5,8 +5,8 @@ using Xunit;
 
 namespace SilverlightFC.Tests
 {
-    /// <summary>One test per job, typed into the example as the text host runs it.</summary>
-    public class JobTests
+    /// <summary>The example app's MaskEdits and validators, typed in as the text host runs it.</summary>
+    public class ExampleTests
     {
         internal static TextHost Start() => TextHost.Start("Silverlight.FC.Example");
 

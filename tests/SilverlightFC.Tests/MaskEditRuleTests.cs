@@ -12,7 +12,7 @@ namespace SilverlightFC.Tests
         [Fact]
         public void Back_and_Delete_clear_slots_moves_stay_in_the_input_slots_and_paste_is_blocked()
         {
-            var host = JobTests.Start();
+            var host = ExampleTests.Start();
             host.Run("type mskPhone 5551234567");
             Assert.Contains("#mskPhone text=\"(555) 123-456_ \" caret=13", host.Run("key mskPhone Back"));
             host.Run("key mskPhone Home");
@@ -31,7 +31,7 @@ namespace SilverlightFC.Tests
         [Fact]
         public void Sign_and_separator_keys_follow_the_culture_of_CultureInput()
         {
-            var host = JobTests.Start();
+            var host = ExampleTests.Start();
             var amount = host.Find<MaskEdit>("mskAmount");
             Assert.Contains("#mskAmount text=\"+12__,5_ \" caret=7", host.Run("type mskAmount 12,5"));
             Assert.Contains("#mskAmount text=\"-12__,5_ \"", host.Run("type mskAmount -"));
@@ -48,7 +48,7 @@ namespace SilverlightFC.Tests
         [Fact]
         public void RIGHTNUMBER_fills_from_the_right_and_Back_moves_the_digits_right()
         {
-            var host = JobTests.Start();
+            var host = ExampleTests.Start();
             Assert.Contains("#mskTotal text=\"$ 12,345.__ \" caret=8", host.Run("type mskTotal 12345"));
             Assert.Contains("#mskTotal text=\"$ _1,234.__ \" caret=8", host.Run("key mskTotal Back"));
             Assert.Contains("#mskTotal text=\"$ _1,234.5_ \" caret=10", host.Run("type mskTotal .5"));
@@ -67,7 +67,7 @@ namespace SilverlightFC.Tests
         [Fact]
         public void At_U_forces_upper_case_and_LoadText_fills_what_TextUnMask_gives_back()
         {
-            var host = JobTests.Start();
+            var host = ExampleTests.Start();
             Assert.Contains("#mskCode text=\"ABC-123 \"", host.Run("type mskCode ab1c123"));
             host.Run("click btnLoad");
             string screen = host.Run("click btnUnMask");
@@ -87,7 +87,7 @@ namespace SilverlightFC.Tests
         [Fact]
         public void A_mask_with_other_characters_or_a_bad_RIGHTNUMBER_gives_MaskEdit_MaskInvalid()
         {
-            var host = JobTests.Start();
+            var host = ExampleTests.Start();
             var root = host.Find<StackPanel>("LayoutRoot");
             root.Children.Add(new MaskEdit { Mask = "99?" });
             root.Children.Add(new MaskEdit { Mask = "RIGHTNUMBER(5)" });

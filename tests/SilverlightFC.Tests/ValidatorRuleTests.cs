@@ -70,7 +70,7 @@ namespace SilverlightFC.Tests
             Assert.True(Check(text, "abd"));
 
             // ControlToCompare, through the example's context.
-            var host = JobTests.Start();
+            var host = ExampleTests.Start();
             host.Run("type txtPassword pw1");
             Assert.Contains("#txtConfirm text=\"pw2\" border=Red/1 tooltip=\"Passwords differ\"", host.Run("type txtConfirm pw2") + host.Run("focus txtPassword"));
             host.Run("key txtConfirm Back");
@@ -81,7 +81,7 @@ namespace SilverlightFC.Tests
         [Fact]
         public void Behaviortrigger_picks_leave_or_change_and_a_pass_restores_border_and_tooltip()
         {
-            var host = JobTests.Start();
+            var host = ExampleTests.Start();
             // txtName validates on leave only, txtAge on every change.
             Assert.Contains("#txtName text=\"(your name)\" caret=0\n", host.Run("focus txtName").Replace("\r", ""));
             string screen = host.Run("focus txtAge").Replace("\r", "");
@@ -106,7 +106,7 @@ namespace SilverlightFC.Tests
         [Fact]
         public void ValidatorManager_validates_all_or_a_group_and_switches_groups_off_and_on_again()
         {
-            var host = JobTests.Start();
+            var host = ExampleTests.Start();
             Assert.Contains("#txtStatus text=\"Some fields are invalid\"", host.Run("click btnCheckAll"));
             Assert.True(ValidatorManager.Validate("PERSON"));
             Assert.False(ValidatorManager.Validate("PERSON", false));
@@ -148,7 +148,7 @@ namespace SilverlightFC.Tests
         [Fact]
         public void A_validator_placed_in_XAML_finds_its_control_registers_and_validates_on_layout()
         {
-            var host = JobTests.Start();
+            var host = ExampleTests.Start();
             var code = host.Find<RegExpresisonValidator>("vldCode");
             Assert.Same(host.Find<MaskEdit>("mskCode"), code.ElementValidator);
             Assert.True(code.IsValidResult);
@@ -163,7 +163,7 @@ namespace SilverlightFC.Tests
         [Fact]
         public void Wrong_setups_give_their_messages()
         {
-            var host = JobTests.Start();
+            var host = ExampleTests.Start();
             var root = host.Find<StackPanel>("LayoutRoot");
             var noValue = new TextBox();
             ValidatorService.SetValidators(noValue, new ValidatorCollection { new CompareValidator() });
